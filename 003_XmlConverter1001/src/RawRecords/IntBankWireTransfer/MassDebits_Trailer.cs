@@ -1,0 +1,27 @@
+using Common.PayrollFileParsing;
+using System;
+
+namespace XmlConverter1001.RawRecords.IntBankWireTransfer
+{
+    /// <summary>
+    /// This holds no data from the trailer line.
+    /// </summary>
+    public class MassDebits_Trailer : Raw_RecordTrailer
+    {
+
+        public MassDebits_Trailer(string rawText)
+        {
+
+        }
+
+        /// <summary>
+        /// The credit date passed in is ignored, and the current time is always returned.
+        /// </summary>
+        public override DateTime DetermineExecutionDate(DateTime creditDate)
+        {
+            DateTime execDate = DateTime.Now;
+
+            return execDate;
+        }
+    }
+}
