@@ -5,6 +5,7 @@ using XmlConverter1001;
 using static XmlConverter1001.CommonInputData;
 using System.IO;
 using XmlConverter1001.RawRecords;
+using IntBankWireTransfer = XmlConverter1001.RawRecords.IntBankWireTransfer;
 
 namespace XmlConverter1001
 {

@@ -28,9 +28,9 @@ namespace XmlConverter1001
             string line = string.Empty;
             int linesCount = 0;
 
-            // No encoding is given here, so the default UTF-8 decoding can change the length of
-            // Greek text compared with the code page 1253 read used in Converter.
-            using (StreamReader sr = new StreamReader(filename))
+            // Read as code page 1253, as Converter reads these files, so that accented Greek
+            // letters keep the line length that the parse sees.
+            using (StreamReader sr = new StreamReader(filename, System.Text.Encoding.GetEncoding(1253)))
             {
                 while ((line = sr.ReadLine()) != null)
                 {

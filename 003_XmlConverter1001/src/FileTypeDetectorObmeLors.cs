@@ -52,9 +52,8 @@ namespace XmlConverter1001
             string line = string.Empty;
             int linesCount = 0;
 
-            // This read detects a byte order mark and otherwise uses UTF-8, while SanitizeFile
-            // writes code page 1253, so the line lengths are compared in different encodings.
-            using (StreamReader sr = new StreamReader(filename, true))
+            // Read as code page 1253, the encoding that SanitizeFile writes and Converter reads.
+            using (StreamReader sr = new StreamReader(filename, System.Text.Encoding.GetEncoding(1253)))
             {
                 while ((line = sr.ReadLine()) != null)
                 {

@@ -49,7 +49,7 @@ namespace XmlConverterGUI
                 CultureInfo[] cultureInfoList = CultureInfo.GetCultures(CultureTypes.SpecificCultures);
                 foreach (var cultureInfo in cultureInfoList)
                 {
-                    RegionInfo regionInfo = new RegionInfo(cultureInfo.LCID);
+                    RegionInfo regionInfo = new RegionInfo(cultureInfo.Name);
                     _CountryCodes.Add(regionInfo.TwoLetterISORegionName);
                 }
             }

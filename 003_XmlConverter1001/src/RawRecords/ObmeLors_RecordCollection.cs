@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
+using XmlConverter1001.Utilities;
 
 namespace XmlConverter1001.RawRecords
 {
@@ -97,7 +98,7 @@ namespace XmlConverter1001.RawRecords
                 },
                 Dbtr = new PartyIdentification32()
                 {
-                    Nm = ((Obmelors_Detail)Details[0]).DebitorName.Trim(),
+                    Nm = dtl[0].DebitorName.Trim(),
                     PstlAdr = new PostalAddress6()
                     {
                         Ctry = "GR", AdrLine = new string[] { _CID.DebitorAddressLine }

@@ -1,4 +1,4 @@
-using Common.PayrollFileParsing;
+using XmlConverter1001.Utilities;
 using System;
 using System.IO;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Common.PayrollFileParsing;
 using System;
 
 namespace XmlConverter1001.RawRecords.IntBankWireTransfer
