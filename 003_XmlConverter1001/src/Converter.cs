@@ -139,10 +139,10 @@ namespace XmlConverter1001
             {
                 while ((s = sr.ReadLine()) != null)
                 {
-                    // Each line goes through OldPayrollLine.Convert before parsing, the same way
-                    // the detectors measure line length, so that both see the same text.
-                    OldPayrollLine opl = new OldPayrollLine(s);
-                    r.ParseText(opl.Convert());
+                    // Lines of the fixed-width files (read as code page 1253) go through
+                    // OldPayrollLine.Convert before parsing, the same way their detectors measure
+                    // line length, so that both see the same text. CSV lines are parsed as read.
+                    r.ParseText(this._enc.CodePage == 1253 ? new OldPayrollLine(s).Convert() : s);
                 }
             }
         }

@@ -183,13 +183,18 @@ namespace XmlConverter.Tests
         [Fact]
         public void International_transfers_keep_their_currency_and_share_charges()
         {
-            var doc = RunCsv("4", "DEUTDEFF;DE89370400440532013000;100,50;EUR;HANS MULLER;INVOICE 1", "017;04012345678;20,00;USD;ΝΙΚΟΛΑΟΥ;ΤΙΜΟΛΟΓΙΟ");
+            // 70 and 80 characters, the widths of legacy payroll lines, which CSV lines are not.
+            string line70 = "DEUTDEFF;DE89370400440532013000;100,50;EUR;HANS MULLER;INVOICE 1 MARCH";
+            string line80 = "017;04012345678;20,00;USD;ΝΙΚΟΛΑΟΥ ΓΕΩΡΓΙΟΣ;ΤΙΜΟΛΟΓΙΟ 2027 0042 ΜΑΡΤΙΟΥ ΑΠΡΙΛΙΟΥ";
+            Assert.Equal(new[] { 70, 80 }, new[] { line70.Length, line80.Length });
+            var doc = RunCsv("4", line70, line80);
 
             Assert.Equal(new[] { "DEUTDEFF", "PIRBGRAA" }, Values(doc, Pain001, "CdtrAgt"));
             Assert.Equal(new[] { "DE89370400440532013000", Iban2 }, Values(doc, Pain001, "CdtrAcct"));
             Assert.Equal(new[] { "EUR", "USD" }, All(doc, Pain001, "InstdAmt").Select(e => e.Attribute("Ccy").Value));
             Assert.Equal(new[] { "SHAR", "SHAR" }, All(doc, Pain001, "CdtTrfTxInf").Select(e => e.Element(Pain001 + "ChrgBr").Value));
-            Assert.Equal(new[] { "INVOICE 1", "ΤΙΜΟΛΟΓΙΟ" }, Values(doc, Pain001, "Ustrd"));
+            Assert.Equal(new[] { "100.50", "20.00" }, Values(doc, Pain001, "InstdAmt"));
+            Assert.Equal(new[] { "INVOICE 1 MARCH", "ΤΙΜΟΛΟΓΙΟ 2027 0042 ΜΑΡΤΙΟΥ ΑΠΡΙΛΙΟΥ" }, Values(doc, Pain001, "Ustrd"));
         }
 
         [Fact]
