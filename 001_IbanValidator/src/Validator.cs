@@ -42,8 +42,8 @@ namespace IbanValidator
 
             account = Strings.Replace(account, " ", string.Empty);     //elimina els espais en blanc de la cadena
 
-            // Empty input is not rejected here; it reaches the loop with nothing to process.
-            if (Strings.Len(account) > 34 || Operators.CompareString(account, "1", false) == 0)     //comprovem la validesa del IBAN
+            // Empty or all-blank input is rejected here, as it would leave nothing to check.
+            if (Strings.Len(account) == 0 || Strings.Len(account) > 34 || Operators.CompareString(account, "1", false) == 0)     //comprovem la validesa del IBAN
             {
                 return false;
             }

@@ -11,6 +11,7 @@ namespace XmlConverter.Tests
         [InlineData("GR1601101250000000012300695", true)]
         [InlineData("GR1601101250000000012300696", false)]
         [InlineData("GR160110125000000001230069500000000", false)]
+        [InlineData("   ", false)]
         public void CheckDigitAccountIBAN_accepts_only_a_right_check_sum(string iban, bool valid)
         {
             Assert.Equal(valid, new Validator().CheckDigitAccountIBAN(iban));
