@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Xunit;
@@ -87,6 +88,20 @@ namespace XmlConverter.Tests
             Assert.Equal("ΠΑΠΑΔΌΠΟΥΛΟΣ", All(doc, Pain001, "Cdtr").First().Value);
         }
 
+        [Fact]
+        public void Normal_payroll_file_with_blank_B_amounts_pays_fortnight_A_only()
+        {
+            var dir = NewFolder();
+            var cid = Cid("1", dir);
+            Write(cid, "1253", NormalDetail(Iban1, "ΠΑΠΑΔΌΠΟΥΛΟΣ", "0010000", ""), NormalDetail(Iban2, "ΝΙΚΟΛΑΟΥ ΜΑΡΙΑ", "0020000", ""), NormalTrailer("00000030000", "", ""));
+
+            Assert.Equal("", Run(cid, dir));
+
+            var doc = Output(dir);
+            Assert.Equal(new[] { "300.00", "300.00" }, Values(doc, Pain001, "CtrlSum"));
+            Assert.Equal(new[] { "100.00", "200.00" }, Values(doc, Pain001, "InstdAmt"));
+        }
+
         [Theory]
         [InlineData(70, "TORP.FTIM0123")]
         [InlineData(80, "TORP.FTI123AM")]
@@ -167,6 +182,22 @@ namespace XmlConverter.Tests
             Assert.Equal(new[] { Iban1, Iban2 }, Values(doc, Pain001, "CdtrAcct"));
             Assert.Equal(new[] { "100.50", "20.00" }, Values(doc, Pain001, "InstdAmt"));
             Assert.Equal(new[] { "ΜΙΣΘΟΣ ΜΑΡΤΙΟΥ", "BONUS 2027" }, Values(doc, Pain001, "Ustrd"));
+        }
+
+        [Theory]
+        [InlineData(Iban1 + ";100,50;EUR;ΜΙΣΘΟΣ ΜΑΡΤΙΟΥ")]
+        [InlineData("017;" + Iban1 + ";100,50;EUR;OUR;ΠΑΠΑΔΌΠΟΥΛΟΣ;ΠΛΗΡΩΜΗ")]
+        public void Without_a_target_folder_mass_credits_and_domestic_transfers_go_to_the_working_folder(string line)
+        {
+            var dir = NewFolder();
+            var cid = Cid("3", dir);
+            Write(cid, "iso-8859-7", line);
+            var previous = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(dir);
+            try { Assert.Equal("", Run(cid, null)); }
+            finally { Directory.SetCurrentDirectory(previous); }
+
+            Assert.Equal("100.50", Output(dir).Descendants(Pain001 + "InstdAmt").Single().Value);
         }
 
         [Fact]

@@ -204,9 +204,9 @@ namespace XmlConverter1001.RawRecords
             // "0" gives SP. Any other leading digit throws before anything is written. A null
             // targetPath makes Path.Combine throw.
             if (_CID.DebitorOrgCode.StartsWith("2"))
-                doc_filename = Path.Combine(targetPath, String.Format("TORP.FTI{0}AM", _CID.DebitorOrgCode.Substring(1)));
+                doc_filename = Path.Combine(targetPath ?? string.Empty, String.Format("TORP.FTI{0}AM", _CID.DebitorOrgCode.Substring(1)));
             else if (_CID.DebitorOrgCode.StartsWith("0"))
-                doc_filename = Path.Combine(targetPath, String.Format("TORP.FTI{0}SP", _CID.DebitorOrgCode.Substring(1)));
+                doc_filename = Path.Combine(targetPath ?? string.Empty, String.Format("TORP.FTI{0}SP", _CID.DebitorOrgCode.Substring(1)));
             else
                 throw new Exception(String.Format("Ο κωδικός οργανισμού που εισήχθη δεν είναι έγκυρος για Άμεση ή ΣΗΠ μισθοδοσία: {0}", _CID.DebitorOrgCode));
 

@@ -229,7 +229,7 @@ namespace XmlConverter1001.RawRecords
             return PmntInstrB;
         }
         /// <summary>
-        /// Writes the pain XML into targetPath. A null targetPath makes Path.Combine throw.
+        /// Writes the pain XML into targetPath. A null targetPath writes to the working folder.
         /// ValidateCollection is expected to have returned an empty string first, since nothing
         /// here checks totals or IBANs.
         /// </summary>
@@ -303,7 +303,7 @@ namespace XmlConverter1001.RawRecords
             var xs = new XmlSerializer(typeof(Document));
 
             // The file is overwritten if it exists. UTF8Encoding(false) writes no byte-order mark.
-            using (TextWriter writer = new StreamWriter(Path.Combine(targetPath, string.Format("TORP.FTIM0{0}", _CID.DebitorOrgCode.Substring(1))), false, new UTF8Encoding(false)))
+            using (TextWriter writer = new StreamWriter(Path.Combine(targetPath ?? string.Empty, string.Format("TORP.FTIM0{0}", _CID.DebitorOrgCode.Substring(1))), false, new UTF8Encoding(false)))
             {
                 xs.Serialize(writer, doc);
             }

@@ -266,7 +266,7 @@ namespace XmlConverter1001.RawRecords
             // The file name uses the organisation code without its first character, so "1234"
             // gives TORP.FTI234EU. An existing file is overwritten, and the UTF-8 output has no
             // byte order mark.
-            using (StreamWriter strXML = new StreamWriter(Path.Combine(targetPath, string.Format("TORP.FTI{0}EU", _CID.DebitorOrgCode.Substring(1))), false, new UTF8Encoding(false)))
+            using (StreamWriter strXML = new StreamWriter(Path.Combine(targetPath ?? string.Empty, string.Format("TORP.FTI{0}EU", _CID.DebitorOrgCode.Substring(1))), false, new UTF8Encoding(false)))
             {
                 xsDoc.Serialize(strXML, xmlDoc);
             }

@@ -23,14 +23,14 @@ namespace XmlConverter1001.RawRecords
 
         /// <summary>
         /// Flat-file amounts have an implied two decimals: "0001234567" gives 12345.67. A value of
-        /// fewer than three trimmed characters is zero-padded to 15 first, so "5" gives 0.05 and ""
-        /// gives 0.00.
+        /// fewer than three trimmed characters is trimmed and zero-padded to 15 first, so "5" gives 0.05
+        /// and "" or a blank field gives 0.00.
         /// </summary>
         public virtual decimal ConvertFlatFileNumber(string field, NumberFormatInfo nfi)
         {
             if (field.Trim().Length < 3)
             {
-                field = field.PadLeft(15, '0');
+                field = field.Trim().PadLeft(15, '0');
             }
             return Convert.ToDecimal(string.Format("{0}.{1}", field.Substring(0, field.Length - 2), field.Substring(field.Length - 2, 2)), nfi);
         }

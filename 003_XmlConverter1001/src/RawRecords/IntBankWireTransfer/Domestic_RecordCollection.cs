@@ -138,7 +138,7 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
             XmlSerializer serializer = new XmlSerializer(typeof(PainV3.Document));
 
             //Write File
-            using (StreamWriter sw = new StreamWriter(String.Format(@"{0}.xml", Path.Combine(targetPath, String.Format(@"InternetBanking.{0}", DateTime.Now.ToString("ddMMyyyy.HH.mm.ss")))), false, new UTF8Encoding(false)))
+            using (StreamWriter sw = new StreamWriter(String.Format(@"{0}.xml", Path.Combine(targetPath ?? string.Empty, String.Format(@"InternetBanking.{0}", DateTime.Now.ToString("ddMMyyyy.HH.mm.ss")))), false, new UTF8Encoding(false)))
             {
                 // The stream is written as UTF-8 without a byte order mark.
                 serializer.Serialize(sw, doc);

@@ -156,8 +156,8 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
                 cred.RmtInf = new PainV3.RemittanceInformation5();
 
                 // Only Reason decides whether remittance text is written. With empty Type, Purpose
-                // and Product, the text looks like ";;;REASON". Only Reason is checked against the
-                // 140-character limit, so the joined text can be longer.
+                // and Product, the text looks like ";;;REASON". The joined text is what is checked
+                // against the 140-character limit.
                 if (!string.IsNullOrEmpty(iRec.Reason))
                 {
                     cred.RmtInf.Ustrd = new string[1] { string.Format("{0};{1};{2};{3}", iRec.Type, iRec.Purpose, iRec.Product, iRec.Reason) };
@@ -177,9 +177,10 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
 
             string myPayingFile = @"{0}.xml";
 
-            // Two runs within the same second overwrite the same file. A null targetPath throws.
+            // Two runs within the same second overwrite the same file. A null targetPath writes to
+            // the working folder.
             // The file is UTF-8 without a BOM.
-            using (StreamWriter SW = new StreamWriter(string.Format(myPayingFile, Path.Combine(targetPath, string.Format("InternetBanking.{0}", DateTime.Now.ToString("ddMMyyyy.HH.mm.ss")))), false, new UTF8Encoding(false)))
+            using (StreamWriter SW = new StreamWriter(string.Format(myPayingFile, Path.Combine(targetPath ?? string.Empty, string.Format("InternetBanking.{0}", DateTime.Now.ToString("ddMMyyyy.HH.mm.ss")))), false, new UTF8Encoding(false)))
             {
                 serializer.Serialize(SW, mainDoc);
             }
@@ -187,7 +188,7 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
 
         /// <summary>
         /// Adds errors to the log and rewrites BIC and IBAN in place, so it must run before
-        /// GenerateXML. Type, Purpose and Product are never checked.
+        /// GenerateXML. Type, Purpose and Product count only in the joined text's length.
         /// </summary>
         public override string ValidateCollection()
         {
@@ -219,7 +220,7 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
                 if (!numberRegex.Match(iRec.Reason).Success)
                     errorLog.Append(string.Format("Η εγγραφή με IBAN δικαιούχου {0} έχει στο πεδίο της αιτιολογίας μη επιτρεπτούς χαρακτήρες {1}.{2}", iRec.IBAN, iRec.Reason, System.Environment.NewLine));
 
-                if (iRec.Reason.Length > 140)
+                if (string.Format("{0};{1};{2};{3}", iRec.Type, iRec.Purpose, iRec.Product, iRec.Reason).Length > 140)
                     errorLog.Append(string.Format("Η εγγραφή με IBAN δικαιούχου {0} έχει στο πεδίο της αιτιολογίας περισσότερους από 140 χαρακτήρες.{1}", iRec.IBAN, System.Environment.NewLine));
 
                 if (String.IsNullOrEmpty(iRec.Amount.Trim()) || !decimal.TryParse(iRec.Amount, NumberStyles.Number, _nfi, out decimal parsed))

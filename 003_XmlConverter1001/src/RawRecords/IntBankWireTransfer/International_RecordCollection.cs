@@ -184,9 +184,9 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
 
             // The file name is InternetBanking.ddMMyyyy.HH.mm.ss.xml, for example
             // InternetBanking.05032024.14.07.09.xml. Two runs within the same second overwrite
-            // each other, because append is false. A null targetPath makes Path.Combine throw. The
-            // file is written as UTF-8 without a BOM.
-            using (StreamWriter SW = new StreamWriter(string.Format(myPayingFile, Path.Combine(targetPath, string.Format("InternetBanking.{0}", DateTime.Now.ToString("ddMMyyyy.HH.mm.ss")))), false, new UTF8Encoding(false)))
+            // each other, because append is false. A null targetPath writes to the working folder.
+            // The file is written as UTF-8 without a BOM.
+            using (StreamWriter SW = new StreamWriter(string.Format(myPayingFile, Path.Combine(targetPath ?? string.Empty, string.Format("InternetBanking.{0}", DateTime.Now.ToString("ddMMyyyy.HH.mm.ss")))), false, new UTF8Encoding(false)))
             {
                 serializer.Serialize(SW, mainDoc);
             }

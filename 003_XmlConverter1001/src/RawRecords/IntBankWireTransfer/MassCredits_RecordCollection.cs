@@ -144,7 +144,7 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
             XmlSerializer serializer = new XmlSerializer(typeof(PainV3.Document));
 
             //Write File
-            using (StreamWriter sw = new StreamWriter(String.Format(@"{0}.xml", Path.Combine(targetPath, String.Format(@"InternetBanking.{0}", DateTime.Now.ToString("ddMMyyyy.HH.mm.ss")))), false, new UTF8Encoding(false)))
+            using (StreamWriter sw = new StreamWriter(String.Format(@"{0}.xml", Path.Combine(targetPath ?? string.Empty, String.Format(@"InternetBanking.{0}", DateTime.Now.ToString("ddMMyyyy.HH.mm.ss")))), false, new UTF8Encoding(false)))
             {
                 // UTF8Encoding(false) writes no byte order mark, so the file starts directly with
                 // the XML declaration.

@@ -163,9 +163,10 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
 
             string myPayingFile = @"{0}.xml";
 
-            // Two runs within the same second overwrite the same file. A null targetPath throws.
+            // Two runs within the same second overwrite the same file. A null targetPath writes to
+            // the working folder.
             // The file is UTF-8 without a BOM.
-            using (StreamWriter SW = new StreamWriter(string.Format(myPayingFile, Path.Combine(targetPath, string.Format("InternetBanking.{0}", DateTime.Now.ToString("ddMMyyyy.HH.mm.ss")))), false, new UTF8Encoding(false)))
+            using (StreamWriter SW = new StreamWriter(string.Format(myPayingFile, Path.Combine(targetPath ?? string.Empty, string.Format("InternetBanking.{0}", DateTime.Now.ToString("ddMMyyyy.HH.mm.ss")))), false, new UTF8Encoding(false)))
             {
                 serializer.Serialize(SW, mainDoc);
             }
