@@ -10,9 +10,9 @@ namespace XmlConverterGUI
     {
         public void WriteToEventViewer(Exception exc, String eventViewerSrc = "Application")
         {            
-            // When the named log does not exist nothing is written, and the exception is dropped
-            // without notice.
-            if (EventLog.SourceExists(eventViewerSrc))
+            // When the source written under is not registered nothing is written, and the
+            // exception is dropped without notice.
+            if (EventLog.SourceExists("RENVAREX - XmlConverter"))
             {
                 using (EventLog eventLog = new EventLog(eventViewerSrc))
                 {

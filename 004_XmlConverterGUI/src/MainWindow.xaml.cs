@@ -26,6 +26,8 @@ namespace XmlConverterGUI
 
         private EventViewerHelper _evh = new EventViewerHelper();
 
+        private BackgroundWorker _worker;
+
         private String _AssemblyDirectory = String.Empty;
         /// <summary>
         /// The directory of the running assembly, worked out once from its code base URI.
@@ -84,7 +86,8 @@ namespace XmlConverterGUI
             }
             catch (System.Exception exc)
             {
-                // A failure here is only logged, so the window can open half-initialised.
+                // A failure here is only logged; the bindings still get their DataContext.
+                this.DataContext = this;
                 _evh.WriteToEventViewer(exc);
             }
         }
@@ -186,6 +189,7 @@ namespace XmlConverterGUI
             }
             catch (Exception exc)
             {
+                this.Dispatcher.Invoke(() => { pbStatus.Visibility = Visibility.Hidden; });
                 // Called from the worker thread, so the box appears with no owner window.
                 MessageBox.Show(exc.Message, "Σφάλμα!", MessageBoxButton.OK, MessageBoxImage.Error);
                 _evh.WriteToEventViewer(exc);
@@ -358,11 +362,14 @@ namespace XmlConverterGUI
         }
 
         /// <summary>
-        /// Each click starts a new worker, and nothing stops two conversions from running at once.
+        /// A click while the last worker is still busy starts nothing, so two conversions never
+        /// run at once.
         /// </summary>
         private void SpawnBackGroundWorker(String targetPath)
         {
+            if (_worker != null && _worker.IsBusy) { return; }
             BackgroundWorker worker = new BackgroundWorker();
+            _worker = worker;
             worker.WorkerReportsProgress = true;
             worker.DoWork += worker_DoWork;
             worker.ProgressChanged += worker_ProgressChanged;
