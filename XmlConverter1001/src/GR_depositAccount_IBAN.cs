@@ -18,20 +18,20 @@ namespace XmlConverter1001
         {
             // Everything before the last 8 characters is the branch, which is then padded to 4
             // digits. An input of 8 characters or fewer makes Substring or ToInt32 throw.
-            string s0 = "0000" + System.Convert.ToInt32(depositAccount.Substring(0, depositAccount.Length - 8).Trim());
-            string s1 = s0.Substring(s0.Length - 4);
+            string paddedBranch = "0000" + System.Convert.ToInt32(depositAccount.Substring(0, depositAccount.Length - 8).Trim());
+            string branch = paddedBranch.Substring(paddedBranch.Length - 4);
             // The account goes through a double, so values above 2^53 can lose precision before
             // they are padded to 16 digits.
-            string s2 = (new string('0', 16)) + System.Convert.ToInt64(Math.Floor(System.Convert.ToDouble(depositAccount))).ToString();
-            string s3 = s2.Substring(s2.Length - 16);
+            string paddedAccount = new string('0', 16) + System.Convert.ToInt64(Math.Floor(System.Convert.ToDouble(depositAccount))).ToString();
+            string account = paddedAccount.Substring(paddedAccount.Length - 16);
             // A decimal holds the 29-digit number "011" + branch + account + "162700" exactly,
             // because it can represent up to 28 to 29 significant digits.
-            decimal d4 = System.Convert.ToDecimal(string.Format("011{0}{1}162700", s1, s3));
+            decimal checkDigits = System.Convert.ToDecimal(string.Format("011{0}{1}162700", branch, account));
             // This is 98 minus (number mod 97), so a remainder of 95 gives 3, and the next line
             // pads it to "03".
-            d4 = 98 - (d4 - Math.Floor(d4 / 97) * 97);
-            string s5 = "00" + d4.ToString().Trim();
-            return string.Format("GR{0}011{1}{2}", s5.Substring(s5.Length - 2), s1, s3);
+            checkDigits = 98 - (checkDigits - Math.Floor(checkDigits / 97) * 97);
+            string paddedCheckDigits = "00" + checkDigits.ToString().Trim();
+            return string.Format("GR{0}011{1}{2}", paddedCheckDigits.Substring(paddedCheckDigits.Length - 2), branch, account);
         }
     }
 }
