@@ -16,24 +16,24 @@ namespace IbanValidator
         private string ConvertLettersToNumeric(string account)
         {
             account = Strings.UCase(account);
-            string ConvertLettersToNumeric = "";
+            string numeric = "";
             string arContingut = "";
-            for (int i = 1, loopTo = Strings.Len(account); i <= loopTo; i = checked(i + 1))
+            for (int i = 1; i <= Strings.Len(account); i++)
             {
                 arContingut = Strings.Mid(account, i, 1);
-                if (Operators.CompareString(arContingut, "0", false) >= 0 & Operators.CompareString(arContingut, "9", false) <= 0)
+                if (string.CompareOrdinal(arContingut, "0") >= 0 && string.CompareOrdinal(arContingut, "9") <= 0)
                 {
-                    ConvertLettersToNumeric = ConvertLettersToNumeric + arContingut;
+                    numeric = numeric + arContingut;
                 }
                 else
                 {
                     // A letter becomes its character code minus 55, so 'A' gives 10 and 'Z' gives
                     // 35, always two digits. Any other non-digit character is converted by the
                     // same rule.
-                    ConvertLettersToNumeric = ConvertLettersToNumeric + Strings.Trim(Conversions.ToString(checked(Strings.Asc(arContingut) - 55)));
+                    numeric = numeric + Strings.Trim(Conversions.ToString(Strings.Asc(arContingut) - 55));
                 }
             }
-            return ConvertLettersToNumeric;
+            return numeric;
         }
 
         // comprova que el dígit de control del iban sigui correcte
@@ -43,7 +43,7 @@ namespace IbanValidator
             account = Strings.Replace(account, " ", string.Empty);     //elimina els espais en blanc de la cadena
 
             // Empty or all-blank input is rejected here, as it would leave nothing to check.
-            if (Strings.Len(account) == 0 || Strings.Len(account) > 34 || Operators.CompareString(account, "1", false) == 0)     //comprovem la validesa del IBAN
+            if (Strings.Len(account) == 0 || Strings.Len(account) > 34 || account == "1")     //comprovem la validesa del IBAN
             {
                 return false;
             }
