@@ -8,7 +8,7 @@ using static XmlConverter.Tests.TestFiles;
 namespace XmlConverter.Tests
 {
     /// <summary>
-    /// Jobs 3 to 10: each file category through Converter, and the XML read back.
+    /// Each file category through Converter, and the XML read back.
     /// </summary>
     public class ConversionTests
     {

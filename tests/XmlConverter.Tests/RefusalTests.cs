@@ -7,7 +7,7 @@ using static XmlConverter.Tests.TestFiles;
 namespace XmlConverter.Tests
 {
     /// <summary>
-    /// Job 11: what each collection's ValidateCollection and each detector refuse.
+    /// What each collection's ValidateCollection and each detector refuse.
     /// </summary>
     public class RefusalTests
     {

@@ -7,7 +7,7 @@ using XmlConverter1001;
 namespace XmlConverter.Tests
 {
     /// <summary>
-    /// Job 13: the settings file that MainWindow.PersistUserData writes and LoadUserData reads.
+    /// The settings file that MainWindow.PersistUserData writes and LoadUserData reads.
     /// </summary>
     public class SettingsTests
     {
