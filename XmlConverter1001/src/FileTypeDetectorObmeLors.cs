@@ -59,8 +59,7 @@ namespace XmlConverter1001
                 {
                     linesCount++;
                     OldPayrollLine opl = new OldPayrollLine(line);
-                    var foundType = this.DetermineByLineLength(opl.Convert().Length);
-                    types.Add(foundType);
+                    types.Add(this.DetermineByLineLength(opl.Convert().Length));
                 }
             }
 

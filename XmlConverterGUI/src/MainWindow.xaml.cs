@@ -437,7 +437,7 @@ namespace XmlConverterGUI
                 {
                     String text = (String)e.DataObject.GetData(typeof(String));
                     InputValidator validator = new InputValidator();
-                    if (!validator.IsTextAllowed_OrgCodes(text.ToString()))
+                    if (!validator.IsTextAllowed_OrgCodes(text))
                     {
                         e.CancelCommand();
                     }
@@ -477,7 +477,7 @@ namespace XmlConverterGUI
                 {
                     String text = (String)e.DataObject.GetData(typeof(String));
                     InputValidator validator = new InputValidator();
-                    if (!validator.IsTextAllowed_CountryCodes(text.ToString()))
+                    if (!validator.IsTextAllowed_CountryCodes(text))
                     {
                         e.CancelCommand();
                     }

@@ -281,8 +281,7 @@ namespace XmlConverter1001.RawRecords
                 {
                     throw new Exception(string.Format("Datetime A {0} was not a recognized format", CreditDTA));
                 }
-                var one = ProducePmntInstrA(trailer, CDtA, culture);
-                paymentInstructionInformations.Add(one);
+                paymentInstructionInformations.Add(ProducePmntInstrA(trailer, CDtA, culture));
             }
             if (HasTotalAmountB)
             {
@@ -295,8 +294,7 @@ namespace XmlConverter1001.RawRecords
                 {
                     throw new Exception(string.Format("Datetime B {0} was not a recognized format, even though an Amount B was provided", CreditDTB));
                 }
-                var two = ProducePmntInstrB(trailer, CDtB, culture);
-                paymentInstructionInformations.Add(two);
+                paymentInstructionInformations.Add(ProducePmntInstrB(trailer, CDtB, culture));
             }
 
             doc.CstmrCdtTrfInitn.PmtInf = paymentInstructionInformations.ToArray();

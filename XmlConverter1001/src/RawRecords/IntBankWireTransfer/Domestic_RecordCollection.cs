@@ -46,8 +46,6 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
 
             DateTime now = DateTime.Now;
 
-            Domestic_Trailer mctrailer = (Domestic_Trailer)Trailer;
-
             doc.CstmrCdtTrfInitn = new PainV3.CustomerCreditTransferInitiationV03();
             doc.CstmrCdtTrfInitn.GrpHdr = new PainV3.GroupHeader32();
             doc.CstmrCdtTrfInitn.GrpHdr.NbOfTxs = Details.Count().ToString();

@@ -18,9 +18,7 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
         /// </summary>
         public override DateTime DetermineExecutionDate(DateTime creditDate)
         {
-            DateTime execDate = DateTime.Now;
-
-            return execDate;
+            return DateTime.Now;
         }
     }
 }

@@ -47,8 +47,6 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
 
             DateTime now = DateTime.Now;
 
-            MassCredits_Trailer mctrailer = (MassCredits_Trailer)Trailer;
-
             doc.CstmrCdtTrfInitn = new PainV3.CustomerCreditTransferInitiationV03();
             doc.CstmrCdtTrfInitn.GrpHdr = new PainV3.GroupHeader32();
             // The group header and the single payment instruction carry the same count and control

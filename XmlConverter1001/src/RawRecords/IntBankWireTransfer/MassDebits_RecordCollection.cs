@@ -48,10 +48,6 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
 
             var dt = DateTime.Now;
 
-            // This cast throws InvalidCastException if the trailer is set to another type.
-            // trailerVal is not read afterwards.
-            var trailerVal = (MassDebits_Trailer)this.Trailer;
-
             mainDoc.CstmrDrctDbtInitn = new PainV8.CustomerDirectDebitInitiationV05();
 
             //Oρισμός Group Header 
