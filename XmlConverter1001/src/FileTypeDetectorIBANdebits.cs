@@ -48,7 +48,7 @@ namespace XmlConverter1001
         private FileDescriptor.OrgFileTypes DetermineByCommasLength(string lineChars)
         {
             int fileFields = lineChars.Split(new string[] { ";" }, StringSplitOptions.None).Count();
-            if (fileFields == 4)
+            if (fileFields == (int)FileDescriptor.Length.MASSDEBITS)
                 return FileDescriptor.OrgFileTypes.MASSDEBITS;
             else
                 throw new Exception(string.Format("This number of csv fields is not currently supported ({0})", fileFields));

@@ -29,7 +29,7 @@ namespace XmlConverter1001
             {
                 while ((line = sr.ReadLine()) != null)
                 {
-                    sanitized.Add(line.PadRight(300).Substring(0, 300));
+                    sanitized.Add(line.PadRight((int)FileDescriptor.Length.OBMELORS_FILELEN).Substring(0, (int)FileDescriptor.Length.OBMELORS_FILELEN));
                 }
             }
             using (StreamWriter sw = new StreamWriter(filename, false, System.Text.Encoding.GetEncoding(1253)))
