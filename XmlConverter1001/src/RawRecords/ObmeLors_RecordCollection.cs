@@ -342,11 +342,11 @@ namespace XmlConverter1001.RawRecords
             }
             var messages = new StringBuilder();
 
-            Validator iban = new Validator();
+            Validator validator = new Validator();
 
             foreach (Obmelors_Detail det in Details)
             {
-                if (!iban.CheckDigitAccountIBAN(det.IBAN_CreditorAccount))
+                if (!validator.CheckDigitAccountIBAN(det.IBAN_CreditorAccount))
                 {
                     messages.Append(string.Format("Το δεδομένο {0} IBAN δεν είναι έγκυρο.{1}", det.IBAN_CreditorAccount, Environment.NewLine));
                 }

@@ -195,7 +195,7 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
             StringBuilder errorLog = new StringBuilder();
             // The allowed set is uppercase Latin letters, digits, whitespace and Greek. An empty
             // reason fails this check.
-            var numberRegex = new Regex(@"^[A-Z0-9\s\p{IsGreekandCoptic}]+$");
+            var reasonRegex = new Regex(@"^[A-Z0-9\s\p{IsGreekandCoptic}]+$");
             Validator painIBANVal = new Validator();
             BIC_codes BICCodes = new BIC_codes();
             DepositAccountToIban depositToIban = new DepositAccountToIban();
@@ -217,7 +217,7 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
                 if (!painIBANVal.CheckDigitAccountIBAN(iRec.IBAN))
                     errorLog.Append(string.Format("Το δεδομένο {0} IBAN δεν είναι έγκυρο.{1}", iRec.IBAN, System.Environment.NewLine));
 
-                if (!numberRegex.Match(iRec.Reason).Success)
+                if (!reasonRegex.Match(iRec.Reason).Success)
                     errorLog.Append(string.Format("Η εγγραφή με IBAN δικαιούχου {0} έχει στο πεδίο της αιτιολογίας μη επιτρεπτούς χαρακτήρες {1}.{2}", iRec.IBAN, iRec.Reason, System.Environment.NewLine));
 
                 if (string.Format("{0};{1};{2};{3}", iRec.Type, iRec.Purpose, iRec.Product, iRec.Reason).Length > 140)

@@ -202,7 +202,7 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
             // The reason must be non-empty and contain only uppercase Latin letters, digits,
             // whitespace and the Greek and Coptic block. Lowercase Latin and punctuation fail, and
             // so does an empty reason, even though GenerateXML accepts an empty one.
-            var numberRegex = new Regex(@"^[A-Z0-9\s\p{IsGreekandCoptic}]+$");
+            var reasonRegex = new Regex(@"^[A-Z0-9\s\p{IsGreekandCoptic}]+$");
             Validator painIBANVal = new Validator();
             BIC_codes BICCodes = new BIC_codes();
             DepositAccountToIban depositToIban = new DepositAccountToIban();
@@ -227,7 +227,7 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
                 if (!painIBANVal.CheckDigitAccountIBAN(iRec.IBAN))
                     errorLog.Append(string.Format("Το δεδομένο {0} IBAN δεν είναι έγκυρο.{1}", iRec.IBAN, System.Environment.NewLine));
 
-                if (!numberRegex.Match(iRec.Reason).Success)
+                if (!reasonRegex.Match(iRec.Reason).Success)
                     errorLog.Append(string.Format("Η εγγραφή με IBAN δικαιούχου {0} έχει στο πεδίο της αιτιολογίας μη επιτρεπτούς χαρακτήρες {1}.{2}", iRec.IBAN, iRec.Reason, System.Environment.NewLine));
 
                 if (iRec.Reason.Length > 140)

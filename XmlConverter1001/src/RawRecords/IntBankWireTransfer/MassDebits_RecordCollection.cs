@@ -109,43 +109,43 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
 
             foreach (MassDebits_Detail iRec in Details)
             {
-                var cred = new PainV8.DirectDebitTransactionInformation18();
-                cred.DbtrAcct = new PainV8.CashAccount24();
-                cred.DbtrAcct.Id = new PainV8.AccountIdentification4Choice();
-                cred.DbtrAcct.Id.Item = iRec.IBAN;
+                var debit = new PainV8.DirectDebitTransactionInformation18();
+                debit.DbtrAcct = new PainV8.CashAccount24();
+                debit.DbtrAcct.Id = new PainV8.AccountIdentification4Choice();
+                debit.DbtrAcct.Id.Item = iRec.IBAN;
 
                 //Complete Payment Reference
-                cred.PmtId = new PainV8.PaymentIdentification1();
-                cred.PmtId.InstrId = Guid.NewGuid().ToString("N");
-                cred.PmtId.EndToEndId = "NOTPROVIDED";
+                debit.PmtId = new PainV8.PaymentIdentification1();
+                debit.PmtId.InstrId = Guid.NewGuid().ToString("N");
+                debit.PmtId.EndToEndId = "NOTPROVIDED";
 
                 var amount = new PainV8.ActiveOrHistoricCurrencyAndAmount();
                 amount.Value = Convert.ToDecimal(iRec.Amount, _nfi);
                 amount.Ccy = iRec.CUR;
-                cred.InstdAmt = amount;
+                debit.InstdAmt = amount;
 
                 // SLEV charges apply to every debit.
-                cred.ChrgBr = PainV8.ChargeBearerType1Code.SLEV;
-                cred.ChrgBrSpecified = true;
+                debit.ChrgBr = PainV8.ChargeBearerType1Code.SLEV;
+                debit.ChrgBrSpecified = true;
 
-                cred.DbtrAgt = new PainV8.BranchAndFinancialInstitutionIdentification5();
-                cred.DbtrAgt.FinInstnId = new PainV8.FinancialInstitutionIdentification8();
-                cred.DbtrAgt.FinInstnId.Nm = "ETHNGRAA";
+                debit.DbtrAgt = new PainV8.BranchAndFinancialInstitutionIdentification5();
+                debit.DbtrAgt.FinInstnId = new PainV8.FinancialInstitutionIdentification8();
+                debit.DbtrAgt.FinInstnId.Nm = "ETHNGRAA";
 
                 // The debtor party is left without a name. The account holder is identified only
                 // through the IBAN.
-                cred.Dbtr = new PainV8.PartyIdentification43();
+                debit.Dbtr = new PainV8.PartyIdentification43();
 
-                cred.RmtInf = new PainV8.RemittanceInformation10();
+                debit.RmtInf = new PainV8.RemittanceInformation10();
 
                 if (!string.IsNullOrEmpty(iRec.Reason))
                 {
                     // The reason is already trimmed by the detail constructor, so this Trim has no
                     // further effect.
-                    cred.RmtInf.Ustrd = new string[1] { iRec.Reason.Trim() };
+                    debit.RmtInf.Ustrd = new string[1] { iRec.Reason.Trim() };
                 }
                 
-                paymentsInf.Add(cred);
+                paymentsInf.Add(debit);
             }
 
             pi.DrctDbtTxInf = paymentsInf.ToArray();
@@ -177,7 +177,7 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
             StringBuilder errorLog = new StringBuilder();
             // The reason must be non-empty and contain only uppercase Latin letters, digits,
             // whitespace and Greek.
-            var numberRegex = new Regex(@"^[A-Z0-9\s\p{IsGreekandCoptic}]+$");
+            var reasonRegex = new Regex(@"^[A-Z0-9\s\p{IsGreekandCoptic}]+$");
             Validator painIBANVal = new Validator();
             BIC_codes BICCodes = new BIC_codes();
             DepositAccountToIban depositToIban = new DepositAccountToIban();
@@ -193,7 +193,7 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
                 if (!painIBANVal.CheckDigitAccountIBAN(iRec.IBAN))
                     errorLog.Append(string.Format("Το δεδομένο {0} IBAN δεν είναι έγκυρο.{1}", iRec.IBAN, System.Environment.NewLine));
 
-                if (!numberRegex.Match(iRec.Reason).Success)
+                if (!reasonRegex.Match(iRec.Reason).Success)
                     errorLog.Append(string.Format("Η εγγραφή με IBAN δικαιούχου {0} έχει στο πεδίο της αιτιολογίας μη επιτρεπτούς χαρακτήρες {1}.{2}", iRec.IBAN, iRec.Reason, System.Environment.NewLine));
 
                 if (iRec.Reason.Length > 140)
