@@ -200,7 +200,7 @@ namespace XmlConverter1001
         public string DebitorAddressLine
         {
             get {
-                return _DebitorAddressLine; ; }
+                return _DebitorAddressLine; }
             set
             {
                 if (value != this._DebitorAddressLine)
@@ -217,7 +217,7 @@ namespace XmlConverter1001
         private string _DebitorCountry;
         public string DebitorCountry
         {
-            get { return _DebitorCountry; ; }
+            get { return _DebitorCountry; }
             set
             {
                 if (value != this._DebitorCountry)
@@ -241,7 +241,7 @@ namespace XmlConverter1001
         {
             get
             {
-                return _DebitorOrgCode; ; }
+                return _DebitorOrgCode; }
             set
             {
                 if (value != this._DebitorOrgCode)
@@ -259,7 +259,7 @@ namespace XmlConverter1001
         private string _DebitorIBAN { get; set; }
         public string DebitorIBAN
         {
-            get { return _DebitorIBAN; ; }
+            get { return _DebitorIBAN; }
             set
             {
                 if (value != this._DebitorIBAN)

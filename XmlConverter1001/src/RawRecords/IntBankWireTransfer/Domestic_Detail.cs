@@ -20,7 +20,7 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
         {
             string[] arr = rawText.Split(new string[] { ";" }, StringSplitOptions.None);
 
-            BIC = arr[0].Trim(); ;
+            BIC = arr[0].Trim();
             IBAN = arr[1].Trim();
             Amount = arr[2].Trim();
             CUR = arr[3].Trim();
