@@ -202,7 +202,7 @@ namespace XmlConverter1001.RawRecords
 
             // The file name comes from the code without its first digit: "2" gives suffix AM and
             // "0" gives SP. Any other leading digit throws before anything is written. A null
-            // targetPath makes Path.Combine throw.
+            // targetPath writes to the working folder.
             if (_CID.DebitorOrgCode.StartsWith("2"))
                 doc_filename = Path.Combine(targetPath ?? string.Empty, String.Format("TORP.FTI{0}AM", _CID.DebitorOrgCode.Substring(1)));
             else if (_CID.DebitorOrgCode.StartsWith("0"))

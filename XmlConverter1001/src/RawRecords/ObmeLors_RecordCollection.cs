@@ -195,8 +195,8 @@ namespace XmlConverter1001.RawRecords
             return pmtInfGroup;
         }
         /// <summary>
-        /// Details[0] and Trailer must exist, and targetPath must not be null, or this method
-        /// throws. ValidateCollection does not check these.
+        /// Details[0] and Trailer must exist, or this method throws; ValidateCollection does not
+        /// check these. A null targetPath writes to the working folder.
         /// </summary>
         public override void GenerateXML(string targetPath = null)
         {
