@@ -34,9 +34,9 @@ namespace XmlConverter1001
             }
             using (StreamWriter sw = new StreamWriter(filename, false, System.Text.Encoding.GetEncoding(1253)))
             {
-                foreach (string line2 in sanitized)
+                foreach (string sanitizedLine in sanitized)
                 {
-                    sw.WriteLine(line2);
+                    sw.WriteLine(sanitizedLine);
                 }
             }
         }

@@ -53,14 +53,14 @@ namespace XmlConverter1001.RawRecords
             // the next day.
             if(creditDate.Hour == 0 && creditDate.Minute == 0 && creditDate.Second == 0)
             {
-                var cd = DateTime.Now;
-                var creditDate_1 = creditDate.AddHours(cd.Hour);
+                var now = DateTime.Now;
+                var executionDate = creditDate.AddHours(now.Hour);
 
-                creditDate_1 = creditDate_1.AddMinutes(cd.Minute + 90);
+                executionDate = executionDate.AddMinutes(now.Minute + 90);
 
-                creditDate_1 = creditDate_1.AddSeconds(cd.Second);
+                executionDate = executionDate.AddSeconds(now.Second);
 
-                return creditDate_1;
+                return executionDate;
             }
             else
             {
