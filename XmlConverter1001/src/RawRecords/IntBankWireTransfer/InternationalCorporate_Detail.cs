@@ -19,6 +19,11 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
         public virtual string Product { get; set; }
         public virtual string Reason { get; set; }
 
+        /// <summary>
+        /// The remittance text written to Ustrd and checked against its 140-character limit.
+        /// </summary>
+        public string RemittanceText => string.Format("{0};{1};{2};{3}", Type, Purpose, Product, Reason);
+
         public InternationalCorporate_Detail(string rawText)
         {
             // A line with fewer than nine fields throws IndexOutOfRangeException. Extra fields are

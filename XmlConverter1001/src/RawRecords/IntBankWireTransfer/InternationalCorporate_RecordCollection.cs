@@ -160,7 +160,7 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
                 // against the 140-character limit.
                 if (!string.IsNullOrEmpty(iRec.Reason))
                 {
-                    cred.RmtInf.Ustrd = new string[1] { string.Format("{0};{1};{2};{3}", iRec.Type, iRec.Purpose, iRec.Product, iRec.Reason) };
+                    cred.RmtInf.Ustrd = new string[1] { iRec.RemittanceText };
                 }
 
                 paymentsInf.Add(cred);
@@ -220,7 +220,7 @@ namespace XmlConverter1001.RawRecords.IntBankWireTransfer
                 if (!reasonRegex.Match(iRec.Reason).Success)
                     errorLog.Append(string.Format("Η εγγραφή με IBAN δικαιούχου {0} έχει στο πεδίο της αιτιολογίας μη επιτρεπτούς χαρακτήρες {1}.{2}", iRec.IBAN, iRec.Reason, System.Environment.NewLine));
 
-                if (string.Format("{0};{1};{2};{3}", iRec.Type, iRec.Purpose, iRec.Product, iRec.Reason).Length > 140)
+                if (iRec.RemittanceText.Length > 140)
                     errorLog.Append(string.Format("Η εγγραφή με IBAN δικαιούχου {0} έχει στο πεδίο της αιτιολογίας περισσότερους από 140 χαρακτήρες.{1}", iRec.IBAN, System.Environment.NewLine));
 
                 if (String.IsNullOrEmpty(iRec.Amount.Trim()) || !decimal.TryParse(iRec.Amount, NumberStyles.Number, _nfi, out decimal parsed))
